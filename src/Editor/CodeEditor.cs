@@ -72,7 +72,9 @@ namespace StarCoder.Editor
 			this.SetEditorSettings();
 			this.SetStartingEditorTabPage(PART_INDEX_UPDATE);
 
-			this.Load += this.CodeEditor_Load;
+			// The game loop runs in this handler and never returns, so it starts once the form is
+			// shown: Mono maps a form only after Load has returned.
+			this.Shown += this.CodeEditor_Load;
 			this.Closed += this.CodeEditor_Closed;
 
 			this.checkBoxSound.Checked = SoundManager.Instance.SoundActive;
@@ -85,7 +87,7 @@ namespace StarCoder.Editor
 
 		#region General
 
-		// Called after stuff is done while loading the parent. We have to load the game later, because
+		// Called once the form is shown. We have to load the game later, because
 		// otherwise one would have to wait for all the stuff to be loaded on starting the program.
 		// One has to see the console and the panel for the game. 
 		// The game content is loaded at the most end, as an act to enlarge the chance of the console already
@@ -95,7 +97,6 @@ namespace StarCoder.Editor
 			this.Show();
 			this.Focus();
 
-			// beware: The CodeEditor_Load function must be fast, because otherwise the Game window would not be shown directly.
 			this.game = new Game(this.panelGame.Handle, this.programmablePartFactory.CurrentProgrammablePart);
 
 			// Beware: Game has not got a "LostFocus" event, because if this would be raised, then all "Restart" events within it would fail,
@@ -292,7 +293,7 @@ namespace StarCoder.Editor
 		// Closing the underlying game (window) if it is not closed allready.
 		private void CodeEditor_Closed(object sender, EventArgs e)
 		{
-			// Assumes Load has run. If the form closes before Load, game is null.
+			// Assumes Shown has run. If the form closes before it is shown, game is null.
 			this.game.Window.Close();
 		}
 
@@ -488,7 +489,7 @@ namespace StarCoder.Editor
 				{
 					foreach (string line in part)
 					{
-						if (line.Length > 0 && line.StartsWith(" ") == false)
+						if (line.Length > 0 && line.StartsWith(" ") == false && line.StartsWith("\t") == false)
 						{
 							allHaveSpaces = false;
 							break;
@@ -739,8 +740,8 @@ namespace StarCoder.Editor
 			// 
 			// CodeEditor
 			// 
-			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
-			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+			this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
+			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
 			this.ClientSize = new System.Drawing.Size(1089, 624);
 			this.Controls.Add(this.checkBoxSound);
 			this.Controls.Add(this.tabControlEditors);

@@ -39,6 +39,11 @@ namespace StarCoder.Main
 		public const string FOLDER_BASE = "data";
 
 		public const int TILE_SIZE = 50;
+		/// <summary>
+		/// The level (10 by 12 tiles, see PlayState.SetUp) fills the window.
+		/// </summary>
+		public const int LVL_WIDTH_PIXELS = (int) TARGET_WIDTH;
+		public const int LVL_HEIGHT_PIXELS = (int) TARGET_HEIGHT;
 
 		public const string ASSET_PLAYER = "player.png";
 		public const string ASSET_SPIKE = "spikes.png";

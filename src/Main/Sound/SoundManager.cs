@@ -7,13 +7,6 @@ using System.Runtime.Serialization;
 
 namespace StarCoder.Main.Sound {
 	/// <summary>
-	/// LostFocus has no file registered, so playing it loads nothing and stays silent.
-	/// </summary>
-	public enum SoundEvent {
-		PlayerDied, StarCollected, Jump, BumpedHead, GameStarted, LostFocus,
-	}
-
-	/// <summary>
 	/// This class can be used to acces the sounds.
 	/// </summary>
 	public class SoundManager {

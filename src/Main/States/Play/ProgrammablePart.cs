@@ -44,6 +44,7 @@ namespace StarCoder.Main.States.Play
 			this.playState = playState;
 			player = playState.Player;
 
+			//START: SetUp
 			const string LEVEL1 =
 				"xxxxxxxxxxx        xx        xx        xx        xx P     *xx        xx        xx        xxx      xxxxxSSSSxxxxxxxxxxxxx";
 
@@ -51,6 +52,7 @@ namespace StarCoder.Main.States.Play
 
 			var level = LEVEL1;
 			gravity = FAST_GRAVITY;
+			//END
 
 			playState.Level.Initialize(level);
 			player.Set(playState.Level.PlayerSpawnPosition);
@@ -72,6 +74,7 @@ namespace StarCoder.Main.States.Play
 			actualGravity.X = 0.0f;
 			actualGravity.Y = 0.0f;
 
+			//START: Update
 			if (IsKeyDown(Keyboard.Key.Left))
 				MovePlayer(-2.0, 0.0);
 			if (IsKeyDown(Keyboard.Key.Right))
@@ -87,6 +90,7 @@ namespace StarCoder.Main.States.Play
 
 			if (PlayerTouchesSpikes)
 				KillAndRespawnPlayer();
+			//END
 
 
 			// Scales accumulated gravity into velocity; with gravity -7, Y gains 7 * 0.03 = 0.21
