@@ -245,7 +245,7 @@ namespace StarCoder.Editor
 						// Lines past this part's text but before the next part's start are
 						// attributed to this part's last line. Anything further belongs to a later
 						// part and is skipped.
-						if (lineIndex >= programmablePartEndIndex)
+						if (lineIndex + programmablePartStartIndex >= programmablePartEndIndex)
 							continue;
 
 						lineIndex = lines.Length - 1;

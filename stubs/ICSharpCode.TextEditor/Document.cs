@@ -69,8 +69,8 @@ namespace ICSharpCode.TextEditor.Document
 	}
 
 	/// <summary>
-	/// Colours each marker's range as a solid block and shows its tool tip while the mouse rests
-	/// on that range.
+	/// Colours each marker's range and shows its tool tip while the mouse rests on that range.
+	/// Mono's RichTextBox draws no background colour, so the range's text takes the colour.
 	/// </summary>
 	public class MarkerStrategy
 	{
@@ -115,11 +115,11 @@ namespace ICSharpCode.TextEditor.Document
 			int selectionStart = textArea.SelectionStart;
 			int selectionLength = textArea.SelectionLength;
 			textArea.SelectAll();
-			textArea.SelectionBackColor = textArea.BackColor;
+			textArea.SelectionColor = textArea.ForeColor;
 			foreach (TextMarker marker in markers)
 			{
 				textArea.Select(marker.Offset, marker.Length);
-				textArea.SelectionBackColor = marker.Color;
+				textArea.SelectionColor = marker.Color;
 			}
 			textArea.Select(selectionStart, selectionLength);
 		}
