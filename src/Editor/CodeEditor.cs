@@ -75,6 +75,7 @@ namespace StarCoder.Editor
 			// The game loop runs in this handler and never returns, so it starts once the form is
 			// shown: Mono maps a form only after Load has returned.
 			this.Shown += this.CodeEditor_Load;
+			this.FormClosing += this.CodeEditor_FormClosing;
 			this.Closed += this.CodeEditor_Closed;
 
 			this.checkBoxSound.Checked = SoundManager.Instance.SoundActive;
@@ -107,6 +108,7 @@ namespace StarCoder.Editor
 
 			// The form is shown and focused first, so it appears before the game loop takes over.
 			this.game.Run();
+			this.Close();
 		}
 
 		private void Reset(bool focusWhenRestarting)
@@ -288,6 +290,17 @@ namespace StarCoder.Editor
 
 			if (focus == true)
 				this.panelGame.Focus();
+		}
+
+		// Under Mono, a form that closes inside the game loop never ends Application.Run, so the
+		// close only ends the game loop, and CodeEditor_Load closes the form after it.
+		private void CodeEditor_FormClosing(object sender, FormClosingEventArgs e)
+		{
+			if (this.game != null && this.game.Window.IsOpen())
+			{
+				e.Cancel = true;
+				this.game.Window.Close();
+			}
 		}
 
 		// Closing the underlying game (window) if it is not closed allready.
