@@ -4,6 +4,8 @@ using System.Windows.Forms;
 using ICSharpCode.TextEditor;
 using StarCoder.Editor;
 using StarCoder.Main;
+using StarCoder.Main.Helper;
+using StarCoder.Main.Sound;
 using StarCoder.Main.States.Play;
 using Xunit;
 
@@ -197,6 +199,29 @@ namespace StarCoder.Tests
 					Assert.False(GameOf(editor).Focus);
 					Assert.NotSame(state, State(GameOf(editor)));
 				});
+		}
+
+		[Fact]
+		public void TheSoundBoxSwitchesSoundsAndIsReadAgainAtTheNextStart()
+		{
+			using (CodeEditor editor = new CodeEditor())
+			{
+				Find<CheckBox>(editor, "checkBoxSound").Checked = false;
+				Assert.False(SoundManager.Instance.SoundActive);
+			}
+			try
+			{
+				using (CodeEditor editor = new CodeEditor())
+				{
+					Assert.False(Find<CheckBox>(editor, "checkBoxSound").Checked);
+					Assert.False((bool)Get(SerializationHelper.DeserializeObject("soundConfig"), "SoundActive"));
+				}
+			}
+			finally
+			{
+				SoundManager.Instance.SoundActive = true;
+			}
+			Assert.True((bool)Get(SerializationHelper.DeserializeObject("soundConfig"), "SoundActive"));
 		}
 
 		[Fact]
