@@ -41,12 +41,13 @@ namespace StarCoder.Tests
 
 		protected static object Call(object target, string name, params object[] args)
 		{
-			for (Type type = target.GetType(); ; type = type.BaseType)
+			for (Type type = target.GetType(); type != null; type = type.BaseType)
 			{
 				MethodInfo method = type.GetMethod(name, ANY);
 				if (method != null)
 					return method.Invoke(target, args);
 			}
+			throw new MissingMethodException(target.GetType().Name, name);
 		}
 
 		protected static T Find<T>(Control parent, string name) where T : Control

@@ -38,13 +38,13 @@ namespace StarCoder.Tests
 		}
 
 		[Fact]
-		public void MarksAnErrorOnItsLineInItsOwnTabOnly()
+		public void MarksASyntaxErrorOnItsLineInItsOwnTabOnly()
 		{
 			using (CodeEditor editor = new CodeEditor())
 			{
 				TextEditorControl update = Tab(editor, 1);
 				string[] lines = update.Text.Split('\n');
-				lines[3] = lines[3].Replace("MovePlayer", "MovePlayerFast");
+				lines[3] = lines[3].Replace(");", "));");
 				update.Text = string.Join("\n", lines);
 
 				Assert.Equal(ERROR_COLOR, ColorOfLine(update, 3));

@@ -96,15 +96,18 @@ namespace StarCoder.Tests
 			Game game = NewGame(new ProgrammablePart(), out panel);
 			PlayState state = State(game);
 			state.Player.Set(state.Stars[0].Position);
+			PressOnPanel(panel, Keys.Right);
 
 			Step(game, 1);
 			Assert.True(state.PlayerWon);
 			Assert.Empty(state.Stars);
 			Vector2f frozen = state.Player.Position;
+			PressOnPanel(panel, Keys.Right);
 			Step(game, 10);
+			Assert.Same(state, State(game));
 			Assert.Equal(frozen, state.Player.Position);
-			Assert.Null(Get(game, "nextGameState"));
 
+			Call(panel, "OnKeyUp", new System.Windows.Forms.KeyEventArgs(Keys.Right));
 			PressOnPanel(panel, Keys.A);
 			PlayState restarted = Step(game, 2);
 			Assert.NotSame(state, restarted);

@@ -89,6 +89,8 @@ namespace SFML.Graphics
 	{
 		internal IntPtr CPointer;
 		readonly Queue<EventArgs> inputEvents = new Queue<EventArgs>();
+		bool keyRepeatEnabled = true;
+		Keys heldKey;
 
 		public event EventHandler Closed;
 		public event EventHandler<KeyEventArgs> KeyPressed;
@@ -104,7 +106,14 @@ namespace SFML.Graphics
 			Control control = Control.FromHandle(handle);
 			if (control != null)
 			{
-				control.KeyDown += (sender, e) => inputEvents.Enqueue(new KeyEventArgs(ToKey(e.KeyCode)));
+				control.KeyDown += (sender, e) =>
+				{
+					// A held key repeats KeyDown; those repeats count only with key repeat enabled.
+					if (keyRepeatEnabled || e.KeyCode != heldKey)
+						inputEvents.Enqueue(new KeyEventArgs(ToKey(e.KeyCode)));
+					heldKey = e.KeyCode;
+				};
+				control.KeyUp += (sender, e) => heldKey = Keys.None;
 				control.MouseDown += (sender, e) => inputEvents.Enqueue(new MouseButtonEventArgs());
 			}
 		}
@@ -129,6 +138,7 @@ namespace SFML.Graphics
 
 		public void SetKeyRepeatEnabled(bool enabled)
 		{
+			keyRepeatEnabled = enabled;
 			sfRenderWindow_setKeyRepeatEnabled(CPointer, enabled);
 		}
 
