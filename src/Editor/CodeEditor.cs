@@ -495,8 +495,8 @@ namespace StarCoder.Editor
 				// if all(lines.startWith("    ")) then 
 				// Here it is exactly the same as in ProgrammablePart.cs, which reads the same part, but doesn't care for this conversion.
 				bool allHaveSpaces = true;
-				// Strips one leading space per pass while every non-empty line starts with a
-				// space. This removes the common indentation, and empty lines are ignored. A part
+				// Strips one leading character per pass while every non-empty line starts with a
+				// space or a tab. This removes the common indentation, and empty lines are ignored. A part
 				// with no non-empty lines leaves allHaveSpaces true and never exits this loop.
 				while (true)
 				{
