@@ -23,7 +23,7 @@ namespace ICSharpCode.TextEditor
 	{
 		public TextEditorControl()
 		{
-			ActiveTextAreaControl = new TextAreaControl(this);
+			ActiveTextAreaControl = new TextAreaControl();
 			ActiveTextAreaControl.Dock = DockStyle.Fill;
 			Controls.Add(ActiveTextAreaControl);
 			Document = new DefaultDocument(ActiveTextAreaControl.TextArea);
@@ -85,9 +85,9 @@ namespace ICSharpCode.TextEditor
 	/// </summary>
 	public class TextAreaControl : Panel
 	{
-		public TextAreaControl(TextEditorControl editor)
+		public TextAreaControl()
 		{
-			TextArea = new TextArea(editor);
+			TextArea = new TextArea();
 			TextArea.Dock = DockStyle.Fill;
 			VScrollBar = new VScrollBar();
 			VScrollBar.Dock = DockStyle.Right;
@@ -123,26 +123,16 @@ namespace ICSharpCode.TextEditor
 		}
 	}
 
+	/// <summary>
+	/// Typed tabs stay tab characters, as CodeEditor asks with ConvertTabsToSpaces off.
+	/// </summary>
 	public class TextArea : RichTextBox
 	{
-		readonly TextEditorControl editor;
-
-		public TextArea(TextEditorControl editor)
+		public TextArea()
 		{
-			this.editor = editor;
 			AcceptsTab = true;
 			WordWrap = false;
 			ScrollBars = RichTextBoxScrollBars.None;
-		}
-
-		protected override void OnKeyPress(KeyPressEventArgs e)
-		{
-			if (e.KeyChar == '\t' && editor.ConvertTabsToSpaces)
-			{
-				SelectedText = "    ";
-				e.Handled = true;
-			}
-			base.OnKeyPress(e);
 		}
 	}
 }
