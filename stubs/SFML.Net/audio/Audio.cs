@@ -17,8 +17,17 @@ namespace SFML.Audio
 				throw new IOException("Failed to load sound buffer from file " + filename);
 		}
 
+		~SoundBuffer()
+		{
+			if (CPointer != IntPtr.Zero)
+				sfSoundBuffer_destroy(CPointer);
+		}
+
 		[DllImport("csfml-audio")]
 		static extern IntPtr sfSoundBuffer_createFromFile(string filename);
+
+		[DllImport("csfml-audio")]
+		static extern void sfSoundBuffer_destroy(IntPtr soundBuffer);
 	}
 
 	public class Sound
@@ -34,6 +43,11 @@ namespace SFML.Audio
 			sfSound_setBuffer(CPointer, buffer.CPointer);
 		}
 
+		~Sound()
+		{
+			sfSound_destroy(CPointer);
+		}
+
 		public void Play()
 		{
 			sfSound_play(CPointer);
@@ -41,6 +55,9 @@ namespace SFML.Audio
 
 		[DllImport("csfml-audio")]
 		static extern IntPtr sfSound_create();
+
+		[DllImport("csfml-audio")]
+		static extern void sfSound_destroy(IntPtr sound);
 
 		[DllImport("csfml-audio")]
 		static extern void sfSound_setBuffer(IntPtr sound, IntPtr buffer);
