@@ -497,8 +497,8 @@ namespace StarCoder.Editor
 				bool allHaveSpaces = true;
 				// Strips one leading character per pass while every non-empty line starts with a
 				// space or a tab. This removes the common indentation, and empty lines are ignored. A part
-				// with no non-empty lines leaves allHaveSpaces true and never exits this loop.
-				while (true)
+				// with no non-empty lines has nothing to strip.
+				while (part.Exists(line => line.Length > 0))
 				{
 					foreach (string line in part)
 					{
@@ -528,9 +528,9 @@ namespace StarCoder.Editor
 				{
 					programmablePart += line + "\n";
 				}
-				// Drops the final '\n'. This relies on the joined text being non-empty; a part
-				// with no lines would throw here.
-				programmablePart = programmablePart.Substring(0, programmablePart.Length - 1);
+				// Drops the final '\n'. A part with no lines joins to "" and has none.
+				if (programmablePart.Length > 0)
+					programmablePart = programmablePart.Substring(0, programmablePart.Length - 1);
 
 
 				// create EditablePart and Editor.

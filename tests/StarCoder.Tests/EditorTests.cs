@@ -34,6 +34,12 @@ namespace StarCoder.Tests
 				Assert.StartsWith("if (IsKeyDown(Keyboard.Key.Left))", Tab(editor, 1).Text);
 				ProgrammablePartFactory factory = (ProgrammablePartFactory)Get(editor, "programmablePartFactory");
 				Assert.NotSame(typeof(ProgrammablePart).Assembly, factory.CurrentProgrammablePart.GetType().Assembly);
+
+				string path = System.IO.Path.GetTempFileName();
+				System.IO.File.WriteAllText(path, System.IO.File.ReadAllText(Constants.PATH_TO_PROGRAMMABLE_FILE) + "//START: Empty\n//END\n//START: Blank\n\n  \n//END\n");
+				Call(editor, "LoadDocument", path);
+				Assert.Equal(4, tabs.TabCount);
+				Assert.Equal(new[] { "", "\n" }, new[] { Tab(editor, 2).Text, Tab(editor, 3).Text });
 			}
 		}
 
