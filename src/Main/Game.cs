@@ -163,8 +163,7 @@ namespace StarCoder.Main {
 						if(Updating) {
 							while(accumulatedFrameTime > 1f / 60f) {
 								accumulatedFrameTime -= 1f / 60f;
-								// This passes the whole frame time, not the fixed 1/60 step.
-								CurrentGameState.Update(elapsedTime);
+								CurrentGameState.Update(1f / 60f);
 								// Stepping stops once a switch is requested, so the outgoing state
 								// gets no further updates.
 								if(nextGameState != null) break;
@@ -230,9 +229,9 @@ namespace StarCoder.Main {
 						// the one logged.
 						try {
 							_currentGameState.TearDown();
-							_currentGameState = null;
 						} catch(Exception) {
 						}
+						_currentGameState = null;
 
 						Program.WriteToLogFile("Exception in CurrentGameState.SetUp:");
 						Program.WriteToLogFile(e.ToString());

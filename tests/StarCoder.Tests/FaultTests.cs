@@ -36,6 +36,8 @@ namespace StarCoder.Tests
 			Assert.Equal("Exception in Creation", ((Text)Get(game, "overlayExceptionText")).DisplayedString);
 			Assert.Contains("Exception in CurrentGameState.SetUp:", log);
 			Assert.Contains("NullReferenceException", log);
+			Game failedTearDown = NewGame(Compiled(SourceWith("//START: SetUp", "this.playState = null;\nstring level = null;\ngravity = -7.0;")), out panel);
+			Assert.Null(Get(failedTearDown, "CurrentGameState"));
 
 			log = Logged(() =>
 			{

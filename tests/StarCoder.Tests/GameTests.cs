@@ -22,6 +22,34 @@ namespace StarCoder.Tests
 			Call(panel, "OnKeyDown", new System.Windows.Forms.KeyEventArgs(key));
 		}
 
+		class SlowState : Main.States.GameState
+		{
+			public readonly System.Collections.Generic.List<float> Steps = new System.Collections.Generic.List<float>();
+			public SlowState(Game game) : base(game) { }
+			public override void SetUp() { }
+			public override void TearDown() { }
+			public override void Update(float elapsedTime) { Steps.Add(elapsedTime); }
+			public override void Draw() { System.Threading.Thread.Sleep(40); }
+		}
+
+		[Fact]
+		public void TheLoopStepsTheStateBySixtiethsOfASecondWhateverTheFrameTime()
+		{
+			SelectablePanel panel;
+			Game game = NewGame(new ProgrammablePart(), out panel);
+			SlowState state = new SlowState(game);
+			game.SwitchToGameState(state);
+			game.Focus = true;
+			Timer timer = new Timer();
+			timer.Interval = 500;
+			timer.Tick += (sender, e) => game.Window.Close();
+			timer.Start();
+			game.Run();
+			timer.Dispose();
+			Assert.True(state.Steps.Count > 10);
+			Assert.All(state.Steps, step => Assert.Equal(1f / 60f, step));
+		}
+
 		[Fact]
 		public void ThePlayerFallsOntoTheFloorAndStandsThere()
 		{
