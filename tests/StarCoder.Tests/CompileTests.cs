@@ -27,6 +27,10 @@ namespace StarCoder.Tests
 			Assert.Same(compiled, factory.CurrentProgrammablePart);
 			CompilerError error = factory.Errors.First(e => !e.IsWarning);
 			Assert.InRange(error.Line, brokenLine, brokenLine + 1);
+
+			string otherNamespace = File.ReadAllText(Constants.PATH_TO_PROGRAMMABLE_FILE).Replace("namespace StarCoder.Main.States.Play", "namespace StarCoder.Main.States.Play.Other");
+			Assert.False(factory.Compile(otherNamespace));
+			Assert.Same(compiled, factory.CurrentProgrammablePart);
 		}
 	}
 }

@@ -61,17 +61,19 @@ namespace StarCoder.Main.States.Play
 			param.GenerateInMemory = true;
 
 			var result = compiler.CompileAssemblyFromSource(param, new string[] { sourceString });
-			// Replaced on every call, so errors always describe the latest compile only.
+			// Replaced on every call, so errors always describe the latest compile only. Warnings
+			// are not errors.
 			Errors = new List<CompilerError>();
 			foreach (CompilerError error in result.Errors)
-				Errors.Add(error);
+				if (error.IsWarning == false)
+					Errors.Add(error);
 
 			try
 			{
 				// The compiled code must define a type with the same full name as
 				// ProgrammablePart; if compilation failed or that type is absent, the exception
 				// path logs the output and the previous part stays active.
-				CurrentProgrammablePart = (IProgrammablePart)result.CompiledAssembly.CreateInstance(typeof(ProgrammablePart).ToString());
+				CurrentProgrammablePart = (IProgrammablePart)Activator.CreateInstance(result.CompiledAssembly.GetType(typeof(ProgrammablePart).ToString(), true));
 				Program.WriteToLogFile("Compilation successful!");
 				Program.WriteToLogFile();
 				Program.WriteToLogFile();
