@@ -42,7 +42,8 @@ namespace StarCoder
 			finally
 			{
 				// Nulled after closing so late WriteToLogFile calls fall back to the console only.
-				log.Close();
+				if (log != null)
+					log.Close();
 				log = null;
 
 				Application.ThreadException -= ApplicationOnThreadException;

@@ -169,7 +169,7 @@ namespace StarCoder.Main.Entities
 			}
 
 			List<TEntity> entitiesOnLayer = this.entityLayerDictionary[entity.Layer];
-			entitiesOnLayer.Remove(entity);
+			bool removed = entitiesOnLayer.Remove(entity);
 			// Removing also drops a pending add, but only when the layer key already exists,
 			// because of the early return above.
 			this.addList.Remove(entity);
@@ -177,9 +177,9 @@ namespace StarCoder.Main.Entities
 			{
 				this.entityLayerDictionary.Remove(entity.Layer);
 			}
-			// Decremented even when the entity was not in the layer list. Count is unsigned, so
-			// this can wrap around from 0 to uint.MaxValue.
-			this._count--;
+			// Decremented only when the entity was in the layer list, so Count never wraps.
+			if (removed)
+				this._count--;
 			entity.Removed();
 		}
 
@@ -214,18 +214,22 @@ namespace StarCoder.Main.Entities
 			// UpdateLists returns at once when a nested ForEach is running.
 			this.UpdateLists();
 			// This is a counter, not a flag, so nested ForEach calls keep the list locked until
-			// the outermost call finishes. No try/finally is used, so an exception in the function
-			// leaves the list locked permanently.
+			// the outermost call finishes, even when the function throws.
 			this.lockCounter++;
 
-			foreach (int key in this.entityLayerDictionary.Keys)
+			try
 			{
-				// Keys ascend, so lower layers are drawn first and higher layers are drawn over
-				// them.
-				this.entityLayerDictionary[key].ForEach(function);
+				foreach (int key in this.entityLayerDictionary.Keys)
+				{
+					// Keys ascend, so lower layers are drawn first and higher layers are drawn over
+					// them.
+					this.entityLayerDictionary[key].ForEach(function);
+				}
 			}
-
-			this.lockCounter--;
+			finally
+			{
+				this.lockCounter--;
+			}
 		}
 
 		/// <summary>
