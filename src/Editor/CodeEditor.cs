@@ -74,7 +74,7 @@ namespace StarCoder.Editor
 
 			// The game loop runs in this handler and never returns, so it starts once the form is
 			// shown: Mono maps a form only after Load has returned.
-			this.Shown += this.CodeEditor_Load;
+			this.Shown += this.CodeEditor_Shown;
 			this.FormClosing += this.CodeEditor_FormClosing;
 			this.Closed += this.CodeEditor_Closed;
 
@@ -93,7 +93,7 @@ namespace StarCoder.Editor
 		// One has to see the console and the panel for the game. 
 		// The game content is loaded at the most end, as an act to enlarge the chance of the console already
 		// appearing.
-		private void CodeEditor_Load(object sender, EventArgs e)
+		private void CodeEditor_Shown(object sender, EventArgs e)
 		{
 			this.Show();
 			this.Focus();
@@ -162,7 +162,7 @@ namespace StarCoder.Editor
 			bool compilationSuccessful = this.programmablePartFactory.Compile(editedSource);
 
 			// The game is null during the first Reset in the constructor, because it is created
-			// only in CodeEditor_Load.
+			// only in CodeEditor_Shown.
 			if (this.game != null)
 				this.game.HasCompileErrors = !compilationSuccessful;
 
@@ -293,7 +293,7 @@ namespace StarCoder.Editor
 		}
 
 		// Under Mono, a form that closes inside the game loop never ends Application.Run, so the
-		// close only ends the game loop, and CodeEditor_Load closes the form after it.
+		// close only ends the game loop, and CodeEditor_Shown closes the form after it.
 		private void CodeEditor_FormClosing(object sender, FormClosingEventArgs e)
 		{
 			if (this.game != null && this.game.Window.IsOpen())
@@ -342,14 +342,14 @@ namespace StarCoder.Editor
 			// Setting it directly during Enter could be overridden by the switch.
 			tabPage.Enter += (sender, e) =>
 				{
-					TabPage seender = (TabPage)sender;
-					seender.BeginInvoke(new Action<TabPage>(
+					TabPage enteredPage = (TabPage)sender;
+					enteredPage.BeginInvoke(new Action<TabPage>(
 						(TabPage p) =>
 						{
 							p.Controls[0].Focus();
 						}),
-						new object[] { seender });
-					this.currentEditor = (TextEditorControl)seender.Controls[0];
+						new object[] { enteredPage });
+					this.currentEditor = (TextEditorControl)enteredPage.Controls[0];
 				};
 
 			tabPage.Controls.Add(editor);

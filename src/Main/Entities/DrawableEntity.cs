@@ -21,7 +21,7 @@ namespace StarCoder.Main.Entities
 		/// Instantiates a new instance of <see cref="DrawableEntity"/>
 		/// </summary>
 		/// <param name="drawable">The object to be drawn.</param>
-		/// <param name="layer">The layer that the <see cref="Drawable"/> would be drawn on (higher layers drawaftern lower ones).</param>
+		/// <param name="layer">The layer that the <see cref="Drawable"/> would be drawn on (higher layers drawn after lower ones).</param>
 		public DrawableEntity(Drawable drawable, int layer = 0)
 			: base(null, new SFML.Window.Vector2f())
 		{

@@ -6,7 +6,7 @@ using SFML.Graphics;
 namespace StarCoder.Main.Entities
 {
 	/// <summary>
-	/// A collection of entities, which are drawn drawafter one another in ascending
+	/// A collection of entities, which are drawn after one another in ascending
 	/// order of their layer - used by the single <see cref="Game"/> instance.
 	/// </summary>
 	public class EntityList<TEntity> where TEntity : Entity
@@ -47,7 +47,7 @@ namespace StarCoder.Main.Entities
 		#endregion
 
 		#region methods
-		#region constructer
+		#region constructor
 
 		/// <summary>
 		/// Instantiates an <see cref="EntityList{TEntity}"/> and sets the <see cref="EntityList{TEntity}.Count"/> to 0 and instantiating the <see cref="EntityList{TEntity}.entityLayerDictionary"/> with a new <see cref="SortedDictionary{TKey,TValue}"/>.

@@ -5,35 +5,34 @@ namespace StarCoder.Main.Helper {
 	public static class Vector2fExtensions {
 
 		/// <summary>
-		/// Despite the name, this returns the squared distance with no square root, which is enough
-		/// for comparing distances.
+		/// The squared distance has no square root, which is enough for comparing distances.
 		/// </summary>
-		public static float DistanceSqrt(this Vector2f a, Vector2f b) {
+		public static float DistanceSquared(this Vector2f a, Vector2f b) {
 			float xDist = a.X - b.X;
 			float yDist = a.Y - b.Y;
 			return xDist * xDist + yDist * yDist;
 		}
 
 		public static float Distance(this Vector2f a, Vector2f b) {
-			return (float) Math.Sqrt(DistanceSqrt(a, b));
+			return (float) Math.Sqrt(DistanceSquared(a, b));
 		}
 
-		public static float DistanceSqrt(this Vector2f a, float x, float y) {
+		public static float DistanceSquared(this Vector2f a, float x, float y) {
 			float xDist = a.X - x;
 			float yDist = a.Y - y;
 			return xDist * xDist + yDist * yDist;
 		}
 
 		public static float Distance(this Vector2f a, float x, float y) {
-			return (float) Math.Sqrt(DistanceSqrt(a, x, y));
+			return (float) Math.Sqrt(DistanceSquared(a, x, y));
 		}
 
-		public static float LengthSqrt(this Vector2f vector) {
+		public static float LengthSquared(this Vector2f vector) {
 			return vector.X * vector.X + vector.Y * vector.Y;
 		}
 
 		public static float Length(this Vector2f vector) {
-			return (float) Math.Sqrt(LengthSqrt(vector));
+			return (float) Math.Sqrt(LengthSquared(vector));
 		}
 
 		/// <summary>

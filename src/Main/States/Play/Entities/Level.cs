@@ -32,13 +32,12 @@ namespace StarCoder.Main.States.Play.Entities {
 		}
 
 		private void ClearLevel() {
-			// The outer index is x despite the loop variable's name. The array is TileCountX by
-			// TileCountY.
+			// The array is TileCountX by TileCountY.
 			tiles = new int[TileCountX][];
-			for(int y = 0; y < TileCountX; y++) {
-				tiles[y] = new int[TileCountY];
-				for(int x = 0; x < TileCountY; x++) {
-					tiles[y][x] = TILE_FREE;
+			for(int x = 0; x < TileCountX; x++) {
+				tiles[x] = new int[TileCountY];
+				for(int y = 0; y < TileCountY; y++) {
+					tiles[x][y] = TILE_FREE;
 				}
 			}
 		}
