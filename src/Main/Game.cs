@@ -112,7 +112,7 @@ namespace StarCoder.Main {
 
 		public Sprite CreateOverlaySprite(Color color) {
 			// The 500 by 600 size matches the centre point (250, 300) used by CenterText.
-			RenderTexture renderTexture = new RenderTexture(500, 600);
+			RenderTexture renderTexture = new RenderTexture(Constants.TARGET_WIDTH, Constants.TARGET_HEIGHT);
 			renderTexture.Clear(color);
 			// The texture is copied before the render texture is disposed, so the sprite keeps its
 			// pixels.
@@ -161,9 +161,9 @@ namespace StarCoder.Main {
 				if(CurrentGameState != null) {
 					try {
 						if(Updating) {
-							while(accumulatedFrameTime > 1f / 60f) {
-								accumulatedFrameTime -= 1f / 60f;
-								CurrentGameState.Update(1f / 60f);
+							while(accumulatedFrameTime > Constants.FRAME_TIME) {
+								accumulatedFrameTime -= Constants.FRAME_TIME;
+								CurrentGameState.Update(Constants.FRAME_TIME);
 								// Stepping stops once a switch is requested, so the outgoing state
 								// gets no further updates.
 								if(nextGameState != null) break;

@@ -57,7 +57,7 @@ namespace StarCoder.Main.States.Play
 		/// </summary>
 		public override void SetUp()
 		{
-			background = new Sprite(Game.LoadTexture("background.png"));
+			background = new Sprite(Game.LoadTexture(Constants.ASSET_BACKGROUND));
 
 			// create the player's robot
 			Player = new Player(this, new Vector2f(250, 300));
@@ -68,10 +68,10 @@ namespace StarCoder.Main.States.Play
 			AddEntity(Level);
 
 			// coordinate system
-			Sprite coordinateSystemSprite = new Sprite(this.Game.LoadTexture("coordinateSystem.png"));
-			// Anchors the sprite to the bottom edge, taking 600 as the window height; a taller
-			// texture would start above y = 0.
-			coordinateSystemSprite.Position = new Vector2f(0.0f, 600u - coordinateSystemSprite.Texture.Size.Y);
+			Sprite coordinateSystemSprite = new Sprite(this.Game.LoadTexture(Constants.ASSET_COORDINATE_SYSTEM));
+			// Anchors the sprite to the bottom edge of the window; a taller texture would start
+			// above y = 0.
+			coordinateSystemSprite.Position = new Vector2f(0.0f, Constants.TARGET_HEIGHT - coordinateSystemSprite.Texture.Size.Y);
 			this.AddEntity(new DrawableEntity(coordinateSystemSprite, layer: Layers.Gui));
 
 			// Every handler added here must be removed in TearDown, or a replaced state would keep

@@ -97,7 +97,7 @@ namespace StarCoder.Main.States.Play
 			// per frame.
 			player.Velocity += new Vector2f(actualGravity.X * 0.03f, actualGravity.Y * 0.03f);
 
-			player.GravityDirection = new Vector2f(actualGravity.X, actualGravity.Y).GetNormalized();
+			player.GravityDirection = actualGravity.GetNormalized();
 			player.Move(player.Velocity.X + player.Movement.X, player.Velocity.Y + player.Movement.Y);
 			// Movement lasts one frame; without clearing, arrow keys would keep pushing the
 			// player.

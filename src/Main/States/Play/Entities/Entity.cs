@@ -87,7 +87,7 @@ namespace StarCoder.Main.States.Play.Entities {
 			Height = texture.Size.Y;
 			sprite = new Sprite(texture);
 
-			Layer = 4;
+			Layer = PlayState.Layers.Entities;
 		}
 
 		public override void Update(float elapsedTime) { }
@@ -111,7 +111,7 @@ namespace StarCoder.Main.States.Play.Entities {
 	}
 
 	public class Spike : IngameEntity {
-		public Spike(PlayState playState, Vector2f position) : base(playState, position, "spikes.png") {
+		public Spike(PlayState playState, Vector2f position) : base(playState, position, Constants.ASSET_SPIKE) {
 			// With the origin at the bottom centre, the position Level gives lands on the tile
 			// floor.
 			sprite.Origin = new Vector2f(Width / 2f, Height);
@@ -119,7 +119,7 @@ namespace StarCoder.Main.States.Play.Entities {
 	}
 
 	public class Star : IngameEntity {
-		public Star(PlayState playState, Vector2f position) : base(playState, position, "star.png") {
+		public Star(PlayState playState, Vector2f position) : base(playState, position, Constants.ASSET_STAR) {
 			sprite.Origin = new Vector2f(Width / 2f, Height / 2f);
 		}
 	}

@@ -26,9 +26,9 @@ namespace StarCoder.Main.States.Play.Entities {
 			this.TileCountY = tileCountY;
 			ClearLevel();
 			sprites = new Sprite[]{
-				new Sprite(Game.LoadTexture("tile.png")),
+				new Sprite(Game.LoadTexture(Constants.ASSET_TILE_WALL)),
 			};
-			Layer = 2;
+			Layer = PlayState.Layers.Level;
 		}
 
 		private void ClearLevel() {
@@ -86,7 +86,7 @@ namespace StarCoder.Main.States.Play.Entities {
 		public Vector2f MoveRect(FloatRect rect, Vector2f delta) {
 			Vector2f from = new Vector2f(rect.Left, rect.Top); // save initial position
 
-			Vector2i deltaSign = new Vector2i((int)Math.Sign(delta.X), (int)Math.Sign(delta.Y));
+			Vector2i deltaSign = new Vector2i(Math.Sign(delta.X), Math.Sign(delta.Y));
 
 			while(Math.Abs(delta.X) != 0) {
 				float fromX = rect.Left;

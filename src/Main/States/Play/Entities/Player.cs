@@ -28,7 +28,7 @@ namespace StarCoder.Main.States.Play.Entities {
 		public FloatRect Rect { get { return new FloatRect(Position.X - Width / 2f, Position.Y - Height / 2f, Width, Height); } }
 
 		public Player(PlayState playState, Vector2f position) : base(playState, position) {
-			Texture texture = Game.LoadTexture("player.png");
+			Texture texture = Game.LoadTexture(Constants.ASSET_PLAYER);
 			Width = texture.Size.X;
 			Height = texture.Size.Y;
 			// Offset position so that spawn position is at the feet of the player sprite.
@@ -36,7 +36,7 @@ namespace StarCoder.Main.States.Play.Entities {
 			Sprite = new Sprite(texture);
 			Sprite.Origin = new Vector2f(Width / 2f, Height / 2f);
 
-			Layer = 5;
+			Layer = PlayState.Layers.Player;
 		}
 
 		public override void Update(float elapsedTime) { }
